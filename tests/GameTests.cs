@@ -43,7 +43,7 @@ public class GameTests {
 
 	static T[] All<T>() where T : Object => Object.FindObjectsOfType<T>();
 
-	static T Field<T>(object target, string name) => (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+	static FieldInfo Private(object target, string name) => target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
 
 	static string[] RewardNames() => All<RewardPopup>().Select(p => p.rewardName.text).ToArray();
 
@@ -51,7 +51,7 @@ public class GameTests {
 	/// Ends the round as if the score had been made.
 	/// </summary>
 	static void EndWithScore(int score) {
-		typeof(GameMananger).GetField("_gameScore", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Manager, score);
+		Private(Manager, "_gameScore").SetValue(Manager, score);
 		Manager.gameOver();
 	}
 
@@ -286,12 +286,12 @@ public class GameTests {
 	public void BackgroundsComeOnceARoundAndAPipeSpriteStaysForTenDraws() {
 		BackgroundManager manager = BackgroundManager.Instance;
 		SpritesHolder holder = Object.FindObjectOfType<SpritesHolder>();
-		Field<List<int>>(manager, "_remainBackgroundList").Clear();
+		((List<int>)Private(manager, "_remainBackgroundList").GetValue(manager)).Clear();
 		Sprite[] backgrounds = Enumerable.Range(0, 3).Select(_ => manager.GetBackgroundSprite()).ToArray();
 		Assert.Equal(holder.backgrounds.OrderBy(s => s.name), backgrounds.OrderBy(s => s.name));
 
-		Field<List<int>>(manager, "_remainPipeList").Clear();
-		typeof(BackgroundManager).GetField("_pipeCount", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(manager, 10);
+		((List<int>)Private(manager, "_remainPipeList").GetValue(manager)).Clear();
+		Private(manager, "_pipeCount").SetValue(manager, 10);
 		Sprite[] pipes = Enumerable.Range(0, 40).Select(_ => manager.GetNextPipeSprite()).ToArray();
 		Assert.All(Enumerable.Range(0, 40), i => Assert.Same(pipes[i - i % 10], pipes[i]));
 		Assert.Equal(holder.comdoms.OrderBy(s => s.name), pipes.Where((s, i) => i % 10 == 0).OrderBy(s => s.name));
