@@ -69,10 +69,6 @@ public class BackgroundManager : MonoBehaviour {
 		ResetRemainPipeList ();
 	}
 
-	/// <summary>
-	/// Random.Range with int bounds excludes the upper bound, so the last index is never picked as
-	/// a swap target in this loop.
-	/// </summary>
 	private void ResetRemainBackgroundList()
 	{
 		// reset the remain background sprite random int
@@ -84,7 +80,7 @@ public class BackgroundManager : MonoBehaviour {
 		// random this list
 		for (int i = 0; i < _remainBackgroundList.Count; i++) {
 			// random the index
-			int randomIndex = Random.Range(0, _remainBackgroundList.Count - 1);
+			int randomIndex = Random.Range(0, _remainBackgroundList.Count);
 
 			// hold the current value
 			int value = _remainBackgroundList[i];
@@ -145,7 +141,7 @@ public class BackgroundManager : MonoBehaviour {
 		// random this list
 		for (int i = 0; i < _remainPipeList.Count; i++) {
 			// random the index
-			int randomIndex = Random.Range(0, _remainPipeList.Count - 1);
+			int randomIndex = Random.Range(0, _remainPipeList.Count);
 
 			// hold the current value
 			int value = _remainPipeList[i];

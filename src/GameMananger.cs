@@ -310,9 +310,7 @@ public class GameMananger : MonoBehaviour {
 				// pup this pipe ahead
 				float maxX = getMaxXOfListPipe ();
 
-				// The recycle spacing here is a fixed 2.5 to 5.5 units, not the level's distance
-				// range.
-				float pipeX = maxX + Random.Range (2.5f, 5.5f);
+				float pipeX = maxX + Random.Range (minDistanceRandom, maxDistaneRandom);
 
 				float topPipeY = Random.Range (minTopPipe, maxTopPipe);
 

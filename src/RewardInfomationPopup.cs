@@ -62,7 +62,7 @@ public class RewardInfomationPopup : MonoBehaviour {
         listItem.ForEach(i => {
             rewardList = rewardList + " " + i.ToString() + ",";
         });
-        if (rewardList.Length > 0) {
+        if (listItem.Count > 0) {
             rewardList = rewardList.Remove(rewardList.Length - 1);
         }
         if (rewardNameList != null) {
