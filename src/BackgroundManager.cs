@@ -36,8 +36,7 @@ public class BackgroundManager : MonoBehaviour {
 	/// </summary>
 	public SpritesHolder SpritesHolder {
 		get {
-			SpritesHolder spritesHolder = GameObject.FindObjectOfType<SpritesHolder> ();
-			return spritesHolder;
+			return GameObject.FindObjectOfType<SpritesHolder> ();
 		}
 	}
 	#endregion

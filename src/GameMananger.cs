@@ -228,7 +228,7 @@ public class GameMananger : MonoBehaviour {
 		_listPipeTop.Add (pipeTop);
 
 		PipeSprite pipe = Instantiate (Resources.Load<PipeSprite> ("Prefaps/PipeBottom"));
-		pipe.transform.parent = _pipesParent.transform as Transform;
+		pipe.transform.parent = _pipesParent.transform;
 		pipe.transform.position = new Vector3 (pipeX, botPipeY, 0);
 		_listPipe.Add (pipe);
 
@@ -339,7 +339,7 @@ public class GameMananger : MonoBehaviour {
 		// The running count-up is stopped before a new one starts, so each tween counts from the
 		// real score to the score plus 100 over one second.
 		increaseScoreTween.Kill(false);
-		increaseScoreTween = DOVirtual.Float((float) _gameScore, (float) (_gameScore + 100), 1, x =>
+		increaseScoreTween = DOVirtual.Float(_gameScore, _gameScore + 100, 1, x =>
 		{
 			_lblScore.text = $"{(int) x}";
 		});
@@ -463,7 +463,7 @@ public class GameMananger : MonoBehaviour {
 		}
 
 		// Only rewardHolder is checked, but the popup is placed under rewardInformationHolder.
-		GameObject rewardPopUp = GameObject.Instantiate (rewardStoragePrefabs, rewardInformationHolder) as GameObject;
+		GameObject rewardPopUp = GameObject.Instantiate (rewardStoragePrefabs, rewardInformationHolder);
 
 		RewardStorage storage = rewardPopUp.GetComponent<RewardStorage> ();
 		storage.InitRewardStorage (mRewards);
@@ -493,7 +493,7 @@ public class GameMananger : MonoBehaviour {
 			return;
 		}
 
-		GameObject rewardPopUp = GameObject.Instantiate (rewardInformationPrefab, rewardInformationHolder) as GameObject;
+		GameObject rewardPopUp = GameObject.Instantiate (rewardInformationPrefab, rewardInformationHolder);
 
 		RewardInfomationPopup storage = rewardPopUp.GetComponent<RewardInfomationPopup> ();
 		storage.InitPopUp (mRewards, score);
@@ -506,7 +506,7 @@ public class GameMananger : MonoBehaviour {
 			return;
 		}
 
-		GameObject rewardPopUp = GameObject.Instantiate (rewardPrefab, rewardHolder) as GameObject;
+		GameObject rewardPopUp = GameObject.Instantiate (rewardPrefab, rewardHolder);
 
 		RewardPopup popup = rewardPopUp.GetComponent<RewardPopup> ();
 		popup.InitRewardPopUp(reward);

@@ -44,8 +44,6 @@ public class LocalizationUpdateComponentText : MonoBehaviour {
 			OnChangeLanguage ();
 
 
-		string text = LocalizationText.GetText ("lbretry");
-
 		if (retryText != null)
 			retryText.GetComponent<Text> ().text = LocalizationText.GetText ("lbretry");
 
