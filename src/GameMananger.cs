@@ -114,10 +114,10 @@ public class GameMananger : MonoBehaviour {
 	}
 
 	private void InitLanguage(){
-		string str = PlayerPrefs.GetString ("languagekey", "EN");
-		LocalizationText.SetLanguage (str);
+		string language = PlayerPrefs.GetString ("languagekey", "EN");
+		LocalizationText.SetLanguage (language);
 
-		this._isUsingEN = str.Equals ("EN");
+		this._isUsingEN = language.Equals ("EN");
 	}
 
 	public void GameStart()
@@ -375,7 +375,7 @@ public class GameMananger : MonoBehaviour {
 		IsGameStart = false;
 		_player.die ();
 
-		List<RewardEnum> _gotRewards = new List<RewardEnum>();
+		List<RewardEnum> newRewards = new List<RewardEnum>();
 		int lastGotRewardLevel = PlayerPrefs.GetInt(REWARD_LEVEL_KEY, 0);
 		int currentGetRewardLevel = GetRewardLevelByScore (_gameScore);
 
@@ -391,15 +391,15 @@ public class GameMananger : MonoBehaviour {
 		if (countNewReward > 0) {
 			foreach (int level in listGottenReward) {
 				if (level > lastGotRewardLevel) {
-					_gotRewards.Add ((RewardEnum)level);
+					newRewards.Add ((RewardEnum)level);
 					CreateRewardPopup ((RewardEnum)level);
 				}
 			}
 		} 
 
 
-		if (_gotRewards.Count > 0) {
-			CreateInfomationRewardPopup(_gotRewards, _gameScore);
+		if (newRewards.Count > 0) {
+			CreateInfomationRewardPopup(newRewards, _gameScore);
 
 		}
 		if (currentGetRewardLevel > lastGotRewardLevel) {
@@ -412,8 +412,8 @@ public class GameMananger : MonoBehaviour {
 
 	public void CheckToAbleButtonOpenStorage()
 	{
-		List<RewardEnum> _gotRewards = GetUnTakenItemList ();
-		if (_gotRewards.Count <= 0) {
+		List<RewardEnum> unTakenRewards = GetUnTakenItemList ();
+		if (unTakenRewards.Count <= 0) {
 			openStorageButton.gameObject.SetActive (false);
 			return;
 		} 
@@ -495,8 +495,8 @@ public class GameMananger : MonoBehaviour {
 
 		GameObject rewardPopUp = GameObject.Instantiate (rewardInformationPrefab, rewardInformationHolder);
 
-		RewardInfomationPopup storage = rewardPopUp.GetComponent<RewardInfomationPopup> ();
-		storage.InitPopUp (mRewards, score);
+		RewardInfomationPopup popup = rewardPopUp.GetComponent<RewardInfomationPopup> ();
+		popup.InitPopUp (mRewards, score);
 	}
 
 
@@ -545,13 +545,13 @@ public class GameMananger : MonoBehaviour {
 
 	public void OnTouchOpenStorage()
 	{
-		List<RewardEnum> _gotRewards = GetUnTakenItemList ();
+		List<RewardEnum> unTakenRewards = GetUnTakenItemList ();
 
-		if (_gotRewards.Count <= 0) {
+		if (unTakenRewards.Count <= 0) {
 			return;
 		}
 
-		CreateStoragePopUp (_gotRewards);
+		CreateStoragePopUp (unTakenRewards);
 	}
 
 	/// <summary>
@@ -572,8 +572,8 @@ public class GameMananger : MonoBehaviour {
 		}
 	}
 
-	void SaveLanguage(string str){
-		PlayerPrefs.SetString ("languagekey", str);
+	void SaveLanguage(string language){
+		PlayerPrefs.SetString ("languagekey", language);
 	}
 
 	private void FixedUpdate()

@@ -32,8 +32,8 @@ public class PipeSprite : MonoBehaviour {
 		}
 	}
 
-	// fliny sprite
-	void setFlippY(bool value)
+	// flip sprite
+	void setFlipY(bool value)
 	{
 		_renderer.flipY = value;
 	}
