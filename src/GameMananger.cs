@@ -23,8 +23,6 @@ public class GameMananger : MonoBehaviour {
 	public static GameMananger Instance {
 
 		get {
-			if (_instance == null) {
-			}
 			return _instance;
 		}
 	}

@@ -66,7 +66,6 @@ public class RewardInfomationPopup : MonoBehaviour {
             rewardList = rewardList.Remove(rewardList.Length - 1);
         }
         if (rewardNameList != null) {
-            this.score = score;
             rewardNameList.text = rewardList;
         }
     }
