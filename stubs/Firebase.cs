@@ -14,8 +14,6 @@ namespace Firebase {
 	}
 
 	public class FirebaseApp {
-		internal string editorDatabaseUrl;
-
 		public static FirebaseApp DefaultInstance { get; } = new FirebaseApp();
 
 		public AppOptions Options { get; } = new AppOptions();
@@ -25,9 +23,10 @@ namespace Firebase {
 namespace Firebase.Unity.Editor {
 	public static class FirebaseEditorExtensions {
 		/// <summary>
-		/// Keeps the URL on the app; the local file serves whatever it names.
+		/// Does nothing: the local file serves every URL.
 		/// </summary>
-		public static void SetEditorDatabaseUrl(this FirebaseApp app, string url) => app.editorDatabaseUrl = url;
+		public static void SetEditorDatabaseUrl(this FirebaseApp app, string url) {
+		}
 	}
 }
 
